@@ -134,13 +134,13 @@ public class Environment : MonoBehaviour {
 				float n = NutrientFrom.GetPixelBilinear((float)i / (float)sizeX, (float)j / (float)sizeY).r;
 
 				propertiesFrom[i][j] = new CellProperties(new float[3] { m, l, n });
+				properties[i][j] = new CellProperties(new float[3] { m, l, n });
 
 				m = MoveableTo.GetPixelBilinear((float)i / (float)sizeX, (float)j / (float)sizeY).r;
 				l = LightTo.GetPixelBilinear((float)i / (float)sizeX, (float)j / (float)sizeY).r;
 				n = NutrientTo.GetPixelBilinear((float)i / (float)sizeX, (float)j / (float)sizeY).r;
 
 				propertiesTo[i][j] = new CellProperties(new float[3] { m, l, n });
-				properties[i][j] = propertiesFrom[i][j];
 			}
 		}
 	}
