@@ -43,7 +43,7 @@ public sealed class Scene {
 		env.lightSequence = new Texture2D[] { Gradient("light 0", 0f, 1f), Gradient("light 1", 0.5f, 0.5f), Gradient("light 2", 1f, 0f) };
 		env.nutrientSquence = new Texture2D[] { Gradient("nutrient 0", 1f, 0f), Gradient("nutrient 1", 0f, 1f), Gradient("nutrient 2", 0.3f, 0.3f) };
 		// payoff[own type][other type] is internalPayoff[own + 3 * other]; types: hawk 0, dove 1, worm 2
-		environment.AddComponent<PayoffRules>().internalPayoff = new float[] { -1f, 0f, -2f, 4f, 2f, -1f, 2f, 1f, 0.5f };
+		environment.AddComponent<PayoffRules>().internalPayoff = new float[] { -1f, 0f, -1f, 4f, 2f, 0f, 1f, 1f, 2f };
 		hawk = Template("hawk", AgentTypes.Hawk, 0.5f, movement ?? typeof(StupidMovement), reproduce ?? typeof(ReproduceSingleParent));
 		dove = Template("dove", AgentTypes.Dove, 0.3f, typeof(StupidMovement), typeof(ReproduceSingleParent));
 		worm = Template("worm", AgentTypes.Worm, 0.6f, typeof(StupidMovement), typeof(ReproduceSingleParent));
