@@ -138,13 +138,13 @@ public class SimulationTests {
 		Assert.Equal(4, scene.inactiveAgents.transform.childCount);
 		AgentInfo child = Play.Agent(scene, 1);
 		Assert.Equal(10f, parent.currentEnergy);
-		Assert.Same(child, env(scene).GetAgent(child.position));
+		Assert.Same(child, EnvironmentOf(scene).GetAgent(child.position));
 		Assert.Equal(AgentTypes.Hawk, child.type);
 		Assert.Equal(reproduce == typeof(ReproduceDefault), child.moveThreshold == parent.moveThreshold);
 		Assert.Equal(1f - child.moveThreshold, child.GetComponent<Movement>().BasicConsumption, 5);
 	}
 
-	private static Environment env(Scene scene) {
+	private static Environment EnvironmentOf(Scene scene) {
 		return scene.environment.GetComponent<Environment>();
 	}
 
@@ -157,7 +157,7 @@ public class SimulationTests {
 		agent.currentEnergy = -1f;
 		Play.Steps(scene, 1);
 
-		Assert.Null(env(scene).GetAgent(agent.position));
+		Assert.Null(EnvironmentOf(scene).GetAgent(agent.position));
 		Assert.False(agent.gameObject.activeSelf);
 		Assert.Same(scene.inactiveAgents.transform, agent.transform.parent);
 		Assert.Equal(0, scene.agentList.transform.childCount);
@@ -189,7 +189,7 @@ public class SimulationTests {
 		Play.Steps(Play.Started(scene), 3);
 		Assert.Equal("Agents: 4", scene.numAgents.GetComponent<Text>().text);
 		Assert.Equal("FixedUpdates: 3", scene.updateCount.GetComponent<Text>().text);
-		Assert.Equal("EnvUpdate: " + env(scene).CurrentTimeSteps, scene.envUpdateCount.GetComponent<Text>().text);
+		Assert.Equal("EnvUpdate: " + EnvironmentOf(scene).CurrentTimeSteps, scene.envUpdateCount.GetComponent<Text>().text);
 
 		Play.Agent(scene, 0).currentEnergy = -2000f;
 		Play.Steps(scene, 1);
