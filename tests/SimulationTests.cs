@@ -94,8 +94,9 @@ public class SimulationTests {
 			Dictionary<AgentInfo, Point> was = new Dictionary<AgentInfo, Point>();
 			Dictionary<AgentInfo, float> energy = new Dictionary<AgentInfo, float>();
 			for (int i = 0; i < 12; i++) {
-				was[Play.Agent(scene, i)] = Play.Agent(scene, i).position;
-				energy[Play.Agent(scene, i)] = Play.Agent(scene, i).currentEnergy;
+				AgentInfo agent = Play.Agent(scene, i);
+				was[agent] = agent.position;
+				energy[agent] = agent.currentEnergy;
 			}
 			Play.Steps(scene, 1);
 			foreach (AgentInfo info in was.Keys) {
