@@ -48,11 +48,8 @@ public class SimulationTests {
 
 	[Fact]
 	public void EnvironmentInterpolatesThePropertiesAndLoadsTheNextPair() {
-		Scene scene = new Scene(4, 3, 0, 0, 0, 1);
-		Environment env = scene.environment.GetComponent<Environment>();
-		env.timeSteps = new int[] { 4, 4 };
-		env.moveableSequence = new Texture2D[] { Scene.Gradient("m0", 0.2f, 0.2f), Scene.Gradient("m1", 1f, 1f), Scene.Gradient("m2", 0.6f, 0.6f) };
-		Play.Started(scene);
+		Scene scene = Interpolating(4);
+		Environment env = EnvironmentOf(scene);
 		MeshRenderer from = GameObject.FindWithTag("PropertyMeshFrom").GetComponent<MeshRenderer>();
 
 		// The step that starts an interpolation shows the one before it: t is 0, 0, 1/4, 2/4, 3/4 after steps 1 to 5
@@ -66,6 +63,60 @@ public class SimulationTests {
 		Assert.Same(env.moveableSequence[1], env.MoveableFrom);
 		Assert.Same(env.moveableSequence[1], from.material.mainTexture);
 		Assert.Equal(1f, env.GetProperty(new Point(0, 0)).movable, 5);
+	}
+
+	[Fact]
+	public void EnvironmentFinishesAnInterpolationStepBeforeItStartsTheNext() {
+		// 12 columns take 12 frames, more than the 8 frames of a fixed step
+		Scene scene = Interpolating(12);
+		Environment env = EnvironmentOf(scene);
+		while (env.MoveableFrom == env.moveableSequence[0]) {
+			float t = Math.Max(0, env.CurrentTimeSteps - 1) / 4f;
+			Assert.Equal(0.2f + 0.8f * t, env.GetProperty(new Point(11, 2)).movable, 5);
+			Play.Steps(scene, 1);
+		}
+	}
+
+	/// <summary>
+	/// A started scene without agents whose movability goes from 0.2 to 1 and then to 0.6, in 4 steps each.
+	/// </summary>
+	private static Scene Interpolating(int sizeX) {
+		Scene scene = new Scene(sizeX, 3, 0, 0, 0, 1);
+		Environment env = EnvironmentOf(scene);
+		env.timeSteps = new int[] { 4, 4 };
+		env.moveableSequence = new Texture2D[] { Scene.Gradient("m0", 0.2f, 0.2f), Scene.Gradient("m1", 1f, 1f), Scene.Gradient("m2", 0.6f, 0.6f) };
+		return Play.Started(scene);
+	}
+
+	[Fact]
+	public void EnvironmentFindsAllEightNeighboursAndKeepsAnAgentWhoseMoveFails() {
+		Scene scene = Play.Calm(new Scene(3, 3, 2, 0, 0, 2));
+		Play.Started(scene).environment.GetComponent<SimulationSetup>().PauseSimulation();
+		Environment env = EnvironmentOf(scene);
+		AgentInfo a = Play.Agent(scene, 0);
+		AgentInfo b = Play.Agent(scene, 1);
+		env.RemoveAgent(a.position);
+		env.RemoveAgent(b.position);
+		a.position = new Point(1, 1);
+		env.AddAgent(a);
+		b.position = new Point(2, 2);
+		env.AddAgent(b);
+		List<AgentInfo> near = new List<AgentInfo>();
+		env.GetNeighbors(a.position, near);
+		Assert.Equal(new List<AgentInfo> { b }, near);
+		List<Point> empty = new List<Point>();
+		env.GetEmptyNeighbors(a.position, empty);
+		Assert.Equal(7, empty.Count);
+
+		env.TryMoveAgent(a, b.position);
+		Assert.Equal(new Point(1, 1), a.position);
+		Assert.Same(a, env.GetAgent(a.position));
+		env.TryMoveAgent(a.position, new Point(3, 1));
+		Assert.Equal(new Point(1, 1), a.position);
+		Assert.Same(a, env.GetAgent(a.position));
+		env.TryMoveAgent(a, new Point(0, 0));
+		Assert.Same(a, env.GetAgent(0, 0));
+		Assert.Null(env.GetAgent(1, 1));
 	}
 
 	[Fact]
@@ -110,6 +161,20 @@ public class SimulationTests {
 			}
 		}
 		Assert.True(moves > 20);
+	}
+
+	[Fact]
+	public void StupidMovementWandersTheWholeGridWithoutDrift() {
+		Scene scene = Play.Calm(new Scene(9, 9, 1, 0, 0, 5));
+		Play.Started(scene);
+		AgentInfo agent = Play.Agent(scene, 0);
+		float sum = 0f;
+		for (int step = 0; step < 1000; step++) {
+			Play.Steps(scene, 1);
+			sum += agent.position.x + agent.position.y;
+		}
+		// Spread evenly over the grid, x + y averages 8; a pull toward a corner brings it far from that
+		Assert.InRange(sum / 1000f, 6f, 10f);
 	}
 
 	[Fact]

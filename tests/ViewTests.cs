@@ -161,13 +161,19 @@ public class ViewTests {
 		Assert.False(grid.AddAgent(new Point(1, 1), new GameObject("b")));
 		Assert.False(grid.AddAgent(new Point(3, 0), new GameObject("c")));
 		Assert.Equal(new List<GameObject> { a }, grid.GetNeighbors(new Point(1, 0)));
+		Assert.Equal(new List<GameObject> { a }, grid.GetNeighbors(new Point(0, 0)));
 		grid.MoveAgent(new Point(1, 1), new Point(2, 1));
 		Assert.Equal(new Vector3(4f, 2f, 0f), a.transform.position);
+		grid.MoveAgent(new Point(2, 1), new Point(3, 1));
+		Assert.Equal(new List<GameObject> { a }, grid.GetNeighbors(new Point(1, 0)));
 		Assert.DoesNotContain(new Point(2, 1), grid.GetEmptyNeighbors(new Point(2, 0)));
 		grid.RemoveAgent(new Point(2, 1));
 		List<Point> empty = new List<Point>();
 		grid.GetEmptyNeighbors(new Point(2, 0), empty);
 		Assert.Contains(new Point(2, 1), empty);
 		Assert.Empty(grid.GetNeighbors(new Point(2, 0)));
+		Assert.Equal(5, grid.GetEmptyNeighbors(new Point(1, 0)).Count);
+		grid.GetEmptyNeighbors(new Point(1, 0), empty);
+		Assert.Equal(5, empty.Count);
 	}
 }

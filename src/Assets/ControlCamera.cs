@@ -21,7 +21,7 @@ public sealed class ControlCamera : MonoBehaviour {
 	 * accordingly.
 	 */
 	private void Update() {
-		float t = (cam.orthographicSize - minSize) / maxSize;
+		float t = (cam.orthographicSize - minSize) / (maxSize - minSize);
 		float speed = ((t) * maxSpeed) + ((1f - t) * minSpeed);
 
 		if(Input.GetKey(KeyCode.W)) gameObject.transform.position += new Vector3(0f, 1f * speed, 0f);

@@ -16,6 +16,7 @@ public class Environment : MonoBehaviour {
 	private int currentStep; //< Current time step of interpolation
 
 	private bool ping; //< Determines on which buffer to read from
+	private bool updating; //< Whether an interpolation coroutine is still running
 
 	private AgentInfo[][] grid; //< 2D array for agents
 
@@ -42,7 +43,7 @@ public class Environment : MonoBehaviour {
 	 * Periodically updates the environment property values.
 	 */
 	private void FixedUpdate() {
-		if(propertyState < timeSteps.Length) {
+		if(propertyState < timeSteps.Length && !updating) {
 			StartCoroutine(UpdateGrid());
 		}
 
@@ -90,6 +91,7 @@ public class Environment : MonoBehaviour {
 	 * Slice interpolation of environment properties.
 	 */
 	private IEnumerator UpdateGrid() {
+		updating = true;
 		if(currentStep <= timeSteps[propertyState]) {
 			float t = (float)currentStep / (float)timeSteps[propertyState];
 			
@@ -121,6 +123,7 @@ public class Environment : MonoBehaviour {
 			
 			SendMessage("UpdateEnvTextures"); //< This line only exists due to visualization reasons
 		}
+		updating = false;
 	}
 
 	/**
@@ -300,7 +303,10 @@ public class Environment : MonoBehaviour {
 		AgentInfo temp = grid[from.x][from.y];
 		TryRemoveAgent(from);
 		temp.position = to;
-		TryAddAgent(temp);
+		if(!TryAddAgent(temp)) {
+			temp.position = from;
+			AddAgent(temp);
+		}
 	}
 
 	/**
@@ -310,9 +316,13 @@ public class Environment : MonoBehaviour {
 	 * @params to new agent position
 	 */
 	public void TryMoveAgent(AgentInfo agent, Point to) {
+		Point from = agent.position;
 		TryRemoveAgent(agent.position);
 		agent.position = to;
-		TryAddAgent(agent);
+		if(!TryAddAgent(agent)) {
+			agent.position = from;
+			AddAgent(agent);
+		}
 	}
 
 	/**
@@ -337,7 +347,7 @@ public class Environment : MonoBehaviour {
 
 		for(int x = 0; x < 3; x++) {
 			for(int y = 0; y < 3; y++) {
-				if(x == y) continue;
+				if(x == 1 && y == 1) continue;
 				if(pos.x + (x - 1) < 0 || pos.x + (x - 1) >= sizeX) continue;
 				if(pos.y + (y - 1) < 0 || pos.y + (y - 1) >= sizeY) continue;
 				if(grid[pos.x + (x - 1)][pos.y + (y - 1)] == null) neighbors.Add(new Point(pos.x + (x - 1), pos.y + (y - 1)));
@@ -355,7 +365,7 @@ public class Environment : MonoBehaviour {
 
 		for(int x = 0; x < 3; x++) {
 			for(int y = 0; y < 3; y++) {
-				if(x == y) continue;
+				if(x == 1 && y == 1) continue;
 				if(pos.x + (x - 1) < 0 || pos.x + (x - 1) >= sizeX) continue;
 				if(pos.y + (y - 1) < 0 || pos.y + (y - 1) >= sizeY) continue;
 				if(grid[pos.x + (x - 1)][pos.y + (y - 1)] != null && !grid[pos.x + (x - 1)][pos.y + (y - 1)].interacted) neighbors.Add(grid[pos.x + (x - 1)][pos.y + (y - 1)]);

@@ -99,7 +99,7 @@ public sealed class Grid2D : MonoBehaviour {
 	public void MoveAgent(Point from, Point to) {
 		GameObject agent = grid[from.x][from.y];
 		RemoveAgent(from);
-		AddAgent(to, agent);
+		if(!AddAgent(to, agent)) AddAgent(from, agent);
 	}
 
 	/**
@@ -112,7 +112,7 @@ public sealed class Grid2D : MonoBehaviour {
 
 		for(int x = 0; x < 3; x++) {
 			for(int y = 0; y < 3; y++) {
-				if(x == y) continue;
+				if(x == 1 && y == 1) continue;
 				if(pos.x + (x - 1) < 0 || pos.x + (x - 1) >= sizeX) continue;
 				if(pos.y + (y - 1) < 0 || pos.y + (y - 1) >= sizeY) continue;
 				if(grid[pos.x + (x - 1)][pos.y + (y - 1)] == null) neighbors.Add(new Point(pos.x + (x - 1), pos.y + (y - 1)));
@@ -131,7 +131,7 @@ public sealed class Grid2D : MonoBehaviour {
 
 		for(int x = 0; x < 3; x++) {
 			for(int y = 0; y < 3; y++) {
-				if(x == y) continue;
+				if(x == 1 && y == 1) continue;
 				if(pos.x + (x - 1) < 0 || pos.x + (x - 1) >= sizeX) continue;
 				if(pos.y + (y - 1) < 0 || pos.y + (y - 1) >= sizeY) continue;
 				if(grid[pos.x + (x - 1)][pos.y + (y - 1)] == null) neighbors.Add(new Point(pos.x + (x - 1), pos.y + (y - 1)));
@@ -149,7 +149,7 @@ public sealed class Grid2D : MonoBehaviour {
 
 		for(int x = 0; x < 3; x++) {
 			for(int y = 0; y < 3; y++) {
-				if(x == y) continue;
+				if(x == 1 && y == 1) continue;
 				if(pos.x + (x - 1) < 0 || pos.x + (x - 1) >= sizeX) continue;
 				if(pos.y + (y - 1) < 0 || pos.y + (y - 1) >= sizeY) continue;
 				if(grid[pos.x + (x - 1)][pos.y + (y - 1)] != null) neighbors.Add(grid[pos.x + (x - 1)][pos.y + (y - 1)]);

@@ -98,7 +98,11 @@ public sealed class SimulationSetup : MonoBehaviour {
 		while(!env.TryAddAgent(info)) {
 			rndPoint = new Point((int)(Random.value * env.sizeX), (int)(Random.value * env.sizeY));
 			info.position = rndPoint;
-			if(count > 100) break;
+			if(count > 100) {
+				go.SetActive(false);
+				go.transform.parent = inactiveAgents;
+				break;
+			}
 			count++;
 		}
 	}

@@ -30,7 +30,7 @@ public sealed class StupidMovement : Movement {
 	protected override void Move() {
 		info.interacted = false;
 
-		int rndNdx = (int)(Random.value * 9f) % 8;
+		int rndNdx = (int)(Random.value * 8f) % 8;
 		Point target = new Point(info.position.x + neighbors[rndNdx].x, info.position.y + neighbors[rndNdx].y);
 
 		if(target.x < 0 || target.x >= info.env.sizeX) return;

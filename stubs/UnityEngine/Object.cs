@@ -147,6 +147,7 @@ namespace UnityEngine {
 	public static class Time {
 		private static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 		public static float deltaTime;
+		public static float unscaledDeltaTime;
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
 
@@ -177,6 +178,7 @@ namespace UnityEngine {
 		public static void PlayFrame(float seconds) {
 			IEnumerator[] resuming = coroutines.ToArray();
 			Run(null);
+			Time.unscaledDeltaTime = seconds;
 			Time.deltaTime = seconds * Time.timeScale;
 			for (gathered += Time.deltaTime; Time.timeScale > 0f && gathered >= Time.fixedDeltaTime; gathered -= Time.fixedDeltaTime) Run("FixedUpdate");
 			Run("Update");

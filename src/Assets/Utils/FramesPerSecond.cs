@@ -46,8 +46,8 @@ public sealed class FramesPerSecond : MonoBehaviour {
     }
 
     void Update() {
-        timeLeft -= Time.deltaTime;
-        accumulated += Time.timeScale / Time.deltaTime;
+        timeLeft -= Time.unscaledDeltaTime;
+        accumulated += 1f / Time.unscaledDeltaTime;
         frames++;
 
         // Update on certain interval
