@@ -91,7 +91,7 @@ public class SimulationTests {
 	[Fact]
 	public void EnvironmentFindsAllEightNeighboursAndKeepsAnAgentWhoseMoveFails() {
 		Scene scene = Play.Calm(new Scene(3, 3, 2, 0, 0, 2));
-		Play.Started(scene).environment.GetComponent<SimulationSetup>().PauseSimulation();
+		Play.Started(scene);
 		Environment env = EnvironmentOf(scene);
 		AgentInfo a = Play.Agent(scene, 0);
 		AgentInfo b = Play.Agent(scene, 1);
