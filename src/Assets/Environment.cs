@@ -93,7 +93,7 @@ public class Environment : MonoBehaviour {
 	private IEnumerator UpdateGrid() {
 		updating = true;
 		if(currentStep <= timeSteps[propertyState]) {
-			float t = (float)currentStep / (float)timeSteps[propertyState];
+			float t = (float)currentStep / timeSteps[propertyState];
 			
 			if(ping) {
 				for(int i = 0; i < sizeX; i++) {
@@ -132,16 +132,16 @@ public class Environment : MonoBehaviour {
 	private void LoadPropertiesFromTex() {
 		for (int i = 0; i < sizeX; i++) {
 			for (int j = 0; j < sizeY; j++) {
-				float m = MoveableFrom.GetPixelBilinear((float)i / (float)sizeX, (float)j / (float)sizeY).r;
-				float l = LightFrom.GetPixelBilinear((float)i / (float)sizeX, (float)j / (float)sizeY).r;
-				float n = NutrientFrom.GetPixelBilinear((float)i / (float)sizeX, (float)j / (float)sizeY).r;
+				float m = MoveableFrom.GetPixelBilinear((float)i / sizeX, (float)j / sizeY).r;
+				float l = LightFrom.GetPixelBilinear((float)i / sizeX, (float)j / sizeY).r;
+				float n = NutrientFrom.GetPixelBilinear((float)i / sizeX, (float)j / sizeY).r;
 
 				propertiesFrom[i][j] = new CellProperties(new float[3] { m, l, n });
 				properties[i][j] = new CellProperties(new float[3] { m, l, n });
 
-				m = MoveableTo.GetPixelBilinear((float)i / (float)sizeX, (float)j / (float)sizeY).r;
-				l = LightTo.GetPixelBilinear((float)i / (float)sizeX, (float)j / (float)sizeY).r;
-				n = NutrientTo.GetPixelBilinear((float)i / (float)sizeX, (float)j / (float)sizeY).r;
+				m = MoveableTo.GetPixelBilinear((float)i / sizeX, (float)j / sizeY).r;
+				l = LightTo.GetPixelBilinear((float)i / sizeX, (float)j / sizeY).r;
+				n = NutrientTo.GetPixelBilinear((float)i / sizeX, (float)j / sizeY).r;
 
 				propertiesTo[i][j] = new CellProperties(new float[3] { m, l, n });
 			}

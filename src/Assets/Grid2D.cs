@@ -34,7 +34,7 @@ public sealed class Grid2D : MonoBehaviour {
 		for(int x = 0; x < vertX; x++) {
 			for(int y = 0; y < vertY; y++) {
 				vertices[x + y * vertX] = new Vector3(x * gridScale, y * gridScale, 0);
-				uv[x + y * vertX] = new Vector2((float)x / (float)vertX, (float)y / (float)vertY);
+				uv[x + y * vertX] = new Vector2((float)x / vertX, (float)y / vertY);
 			}
 		}
 
@@ -58,7 +58,7 @@ public sealed class Grid2D : MonoBehaviour {
 		mesh.uv = uv;
 		mesh.Optimize();
 
-		GameObject field = Instantiate(meshTemplate, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+		GameObject field = Instantiate(meshTemplate, new Vector3(0f, 0f, 0f), Quaternion.identity);
 		field.name = meshTemplate.name;
 		field.GetComponent<MeshFilter>().mesh = mesh;
 		field.transform.parent = gameObject.transform;

@@ -56,7 +56,7 @@ public class GridMesh : MonoBehaviour {
         mesh.Optimize(); // Just in case
 
         // Create GameObject using provided template
-        GameObject gameobject = Instantiate(meshTemplate, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+        GameObject gameobject = Instantiate(meshTemplate, new Vector3(0, 0, 0), Quaternion.identity);
         gameobject.name = meshTemplate.name;
         // Attach mesh to object
         gameobject.GetComponent<MeshFilter>().mesh = mesh;

@@ -16,7 +16,7 @@ public sealed class Interact : AgentBehaviour {
 
 		info.env.GetNeighbors(info.position, neighbors);
 		if(neighbors.Count == 0) return;
-		int rndNdx = (int)(Random.value * (float)neighbors.Count);
+		int rndNdx = (int)(Random.value * neighbors.Count);
 		AgentInfo neighbor = neighbors[rndNdx];
 
 		info.currentEnergy += payoff.payoff[(int)info.type][(int)neighbor.type];

@@ -44,7 +44,7 @@ public abstract class Reproduce : AgentBehaviour {
 			info.currentEnergy = info.initialEnergy;
 			return null;
 		}
-		int rndNdx = (int)(Random.value * (float)neighbors.Count);
+		int rndNdx = (int)(Random.value * neighbors.Count);
 
 		Transform inactiveAgents = GameObject.FindWithTag("InactiveAgents").transform;
 		if(inactiveAgents.childCount == 0) {

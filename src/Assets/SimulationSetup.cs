@@ -38,7 +38,7 @@ public sealed class SimulationSetup : MonoBehaviour {
 
 		for(int x = 0; x < env.sizeX + 1; x++) {
 			for(int y = 0; y < env.sizeY + 1; y++) {
-				GameObject hawk = (GameObject)Instantiate(this.hawk);
+				GameObject hawk = Instantiate(this.hawk);
 				hawk.SetActive(false);
 				hawk.transform.parent = inactiveAgents;
 			}
