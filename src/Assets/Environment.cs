@@ -271,7 +271,7 @@ public class Environment : MonoBehaviour {
 		if(agent.position.x < 0 || agent.position.x >= sizeX) return false;
 		if(agent.position.y < 0 || agent.position.y >= sizeY) return false;
 		if(grid[agent.position.x][agent.position.y] != null) return false;
-		if(properties[agent.position.x][agent.position.y].movable < agent.gameObject.GetComponent<AgentInfo>().moveThreshold) return false;
+		if(properties[agent.position.x][agent.position.y].movable < agent.moveThreshold) return false;
 		grid[agent.position.x][agent.position.y] = agent;
 		return true;
 	}
