@@ -35,19 +35,19 @@ public class TextureVis : MonoBehaviour {
         sizeX = env.sizeX;
         sizeY = env.sizeY;
         tex = new Texture2D(env.sizeX, env.sizeY, TextureFormat.ARGB32, false);
-        for (int y = 0; y < sizeX; y++) {
-            for (int x = 0; x < sizeY; x++) {
-                tex.SetPixel(y, x, Color.black);
-                if (env.GetAgent(new Point(y, x)) != null) {
-                    switch (env.GetAgent(new Point(y, x)).type) {
+        for (int x = 0; x < sizeX; x++) {
+            for (int y = 0; y < sizeY; y++) {
+                tex.SetPixel(x, y, Color.black);
+                if (env.GetAgent(new Point(x, y)) != null) {
+                    switch (env.GetAgent(new Point(x, y)).type) {
                         case AgentTypes.Hawk:
-                            tex.SetPixel(y, x, Color.red);
+                            tex.SetPixel(x, y, Color.red);
                             break;
                         case AgentTypes.Dove:
-                            tex.SetPixel(y, x, Color.blue);
+                            tex.SetPixel(x, y, Color.blue);
                             break;
                         case AgentTypes.Worm:
-                            tex.SetPixel(y, x, Color.green);
+                            tex.SetPixel(x, y, Color.green);
                             break;
                     }
                 }
@@ -68,19 +68,19 @@ public class TextureVis : MonoBehaviour {
 
 
     private void FixedUpdate() {
-        for (int y = 0; y < sizeX; y++) {
-            for (int x = 0; x < sizeY; x++) {
-                tex.SetPixel(y, x, Color.black);
-                if (env.GetAgent(y, x) != null) {
-                    switch (env.GetAgent(y, x).type) {
+        for (int x = 0; x < sizeX; x++) {
+            for (int y = 0; y < sizeY; y++) {
+                tex.SetPixel(x, y, Color.black);
+                if (env.GetAgent(x, y) != null) {
+                    switch (env.GetAgent(x, y).type) {
                         case AgentTypes.Hawk:
-                            tex.SetPixel(y, x, Color.red);
+                            tex.SetPixel(x, y, Color.red);
                             break;
                         case AgentTypes.Dove:
-                            tex.SetPixel(y, x, Color.blue);
+                            tex.SetPixel(x, y, Color.blue);
                             break;
                         case AgentTypes.Worm:
-                            tex.SetPixel(y, x, Color.green);
+                            tex.SetPixel(x, y, Color.green);
                             break;
                     }
                 }
