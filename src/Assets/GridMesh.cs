@@ -56,13 +56,13 @@ public class GridMesh : MonoBehaviour {
         mesh.Optimize(); // Just in case
 
         // Create GameObject using provided template
-        GameObject gameobject = Instantiate(meshTemplate, new Vector3(0, 0, 0), Quaternion.identity);
-        gameobject.name = meshTemplate.name;
+        GameObject field = Instantiate(meshTemplate, new Vector3(0, 0, 0), Quaternion.identity);
+        field.name = meshTemplate.name;
         // Attach mesh to object
-        gameobject.GetComponent<MeshFilter>().mesh = mesh;
+        field.GetComponent<MeshFilter>().mesh = mesh;
 
         // Make new object in a child of the grid
-        gameobject.transform.parent = gameObject.transform;
-        gameobject.transform.position = new Vector3(-gridScale / 2, -gridScale / 2, posZ);
+        field.transform.parent = gameObject.transform;
+        field.transform.position = new Vector3(-gridScale / 2, -gridScale / 2, posZ);
     }
 }
