@@ -22,7 +22,7 @@ public sealed class SimulationSetup : MonoBehaviour {
 		if(useCustomSeed) Random.seed = seed;//< Set custom seed
 		else Random.seed = (int)(Time.realtimeSinceStartup * 1000f);//< Set generated seed
 
-		InitAgentsOfType(); //< Call agent instantiation
+		InitAgents(); //< Call agent instantiation
 
 		SetFixedDeltaTime(0.2f); //< Set default FixedUpdate() timestep
 
@@ -32,15 +32,15 @@ public sealed class SimulationSetup : MonoBehaviour {
 	/**
 	 * Wrapper to call initiation of different agente for this simulation.
 	 */
-	private void InitAgentsOfType() {
+	private void InitAgents() {
 		Environment env = gameObject.GetComponent<Environment>();
 		Transform inactiveAgents = GameObject.FindWithTag("InactiveAgents").transform;
 
 		for(int x = 0; x < env.sizeX + 1; x++) {
 			for(int y = 0; y < env.sizeY + 1; y++) {
-				GameObject hawk = Instantiate(this.hawk);
-				hawk.SetActive(false);
-				hawk.transform.parent = inactiveAgents;
+				GameObject agent = Instantiate(hawk);
+				agent.SetActive(false);
+				agent.transform.parent = inactiveAgents;
 			}
 		}
 
