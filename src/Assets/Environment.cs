@@ -300,12 +300,12 @@ public class Environment : MonoBehaviour {
 	 * @params to new agent position
 	 */
 	public void TryMoveAgent(Point from, Point to) {
-		AgentInfo temp = grid[from.x][from.y];
+		AgentInfo agent = grid[from.x][from.y];
 		TryRemoveAgent(from);
-		temp.position = to;
-		if(!TryAddAgent(temp)) {
-			temp.position = from;
-			AddAgent(temp);
+		agent.position = to;
+		if(!TryAddAgent(agent)) {
+			agent.position = from;
+			AddAgent(agent);
 		}
 	}
 
