@@ -19,7 +19,7 @@ public class AgentInfo : MonoBehaviour {
 		env = GameObject.FindWithTag("Environment").GetComponent<Environment>();
 		currentEnergy = initialEnergy;
 		interacted = false;
-		GetMovementConsumption();
+		AdjustMovementConsumption();
 	}
 	
 	/**
@@ -27,7 +27,7 @@ public class AgentInfo : MonoBehaviour {
 	 * behaviour depending on the calculated move threshold
 	 * of this agent.
 	 */
-	public void GetMovementConsumption() {
+	public void AdjustMovementConsumption() {
 		gameObject.GetComponent<Movement>().BasicConsumption = 1f - moveThreshold;
 	}
 }

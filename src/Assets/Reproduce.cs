@@ -30,7 +30,7 @@ public abstract class Reproduce : AgentBehaviour {
 			AgentInfo birth = Repro();
 			if(birth == null) return;
 			Mutate(birth);
-			birth.GetMovementConsumption();
+			birth.AdjustMovementConsumption();
 		}
 	}
 

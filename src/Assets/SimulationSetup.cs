@@ -89,7 +89,7 @@ public sealed class SimulationSetup : MonoBehaviour {
 		info.interactRange = infoValues.interactRange;
 		info.type = infoValues.type;
 		info.moveRange = infoValues.moveRange;
-		info.GetMovementConsumption();
+		info.AdjustMovementConsumption();
 
 		go.transform.parent = GameObject.FindWithTag("AgentList").transform;
 		go.SetActive(true);
