@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The simulation's jobs, played in the start's scene.
+/// What the simulation does, played in the start's scene.
 /// </summary>
 public class SimulationTests {
 	[Fact]
