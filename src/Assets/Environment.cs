@@ -26,7 +26,7 @@ public class Environment : MonoBehaviour {
 	private CellProperties[][] propertiesTo; //< 2D array for the new environment properties
 
 	/**
-	 * Intializes important environment soups.
+	 * Intializes important environment data.
 	 */
 	private void Awake() {
 		//Check whether input is valid
