@@ -300,13 +300,7 @@ public class Environment : MonoBehaviour {
 	 * @params to new agent position
 	 */
 	public void TryMoveAgent(Point from, Point to) {
-		AgentInfo agent = grid[from.x][from.y];
-		TryRemoveAgent(from);
-		agent.position = to;
-		if(!TryAddAgent(agent)) {
-			agent.position = from;
-			AddAgent(agent);
-		}
+		TryMoveAgent(grid[from.x][from.y], to);
 	}
 
 	/**
